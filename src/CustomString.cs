@@ -1,0 +1,33 @@
+using System.Text;
+public class CustomString
+{
+    public static string Format(string format, params object[] arg)
+    {
+        StringBuilder _buffer = new StringBuilder();
+
+        _buffer = _buffer.AppendFormat(format, arg);
+
+        return _buffer.ToString();
+    }
+
+    public static string Replace(string compare, string arg)
+    {
+        StringBuilder _buffer = new StringBuilder();
+        _buffer = _buffer.Replace(compare, arg);
+        return _buffer.ToString();
+    }
+
+    public static string Insert(int index, string arg)
+    {
+        StringBuilder _buffer = new StringBuilder();
+        _buffer = _buffer.Insert(index, arg);
+        return _buffer.ToString();
+    }
+
+    public static string Remove(int index, int length)
+    {
+        StringBuilder _buffer = new StringBuilder();
+        _buffer = _buffer.Remove(index, length);
+        return _buffer.ToString();
+    }
+}
