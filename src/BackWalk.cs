@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using DG.Tweening;
-using Cute;
 
 // 2015.09.07(Mon) 뒷걸음 상태
 public class BackWalk : FiniteStateRoot

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using DG.Tweening;
-using Cute;
 
 // 2015.09.07(Mon) 사망 상태
 public class Die : FiniteStateRoot

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using SA.IOSNative.InAppPurchases;
-using SA.Common.Models;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStage.AntiCheat.Detectors;
@@ -47,6 +45,7 @@ public class GameManager : MonoBehaviour
 	void Awake()
 	{
 		_instance = this;
+		Application.logMessageReceived += DLog.LogCustom;
 		if (SDataManager.IsGameStart)
 		{
 			OnInitialize();

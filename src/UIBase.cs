@@ -125,6 +125,8 @@ public class UIBase : MonoBehaviour
 
     void ApplySystemFont()
     {
+        foreach (var label in GetComponentsInChildren<UILabel>(true))
+            label.trueTypeFont = SystemFont;
     }
 
     public void SetDepth(int depth)

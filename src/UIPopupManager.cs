@@ -92,6 +92,10 @@ public class UIPopupManager : MonoBehaviour
 	{
 		if (Input.GetKeyUp(KeyCode.Escape) && !IsDisabledEscapeKey)
 		{
+			if (IsShowPopup())
+				HideTopPopup();
+			else
+				OnSystemQuit();
 		}
 	}
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base class of the events passed through FSMObject.OnEvent.
+/// </summary>
+public class FSMEvent
+{
+}

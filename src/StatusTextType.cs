@@ -1,0 +1,9 @@
+public enum StatusTextType
+{
+	Heal,
+	HealMana,
+	DamageMe,
+	DamageEnemy,
+	Critical,
+	AddGold,
+}

@@ -1,0 +1,7 @@
+public enum StatusType
+{
+	Attack,
+	Critical,
+	Defense,
+	health,
+}
