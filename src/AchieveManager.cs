@@ -23,13 +23,19 @@ public class AchieveManager
 	/// </summary>
 	public void OnInitialize()
 	{
-		if (SDataManager.IsGameStart)
+		// A connection made before the save has loaded reports once it has.
+		if (SDataManager.IsGameStart == false)
 		{
-			CheckAchieve(StatusType.Attack, SDataManager.Player._lvAttack);
-			CheckAchieve(StatusType.Critical, SDataManager.Player._lvCritical);
-			CheckAchieve(StatusType.Defense, SDataManager.Player._lvDefense);
-			CheckAchieve(StatusType.health, SDataManager.Player._lvHealth);
+			SDataManager.onInitialze += OnInitialize;
+			return;
 		}
+
+		SDataManager.onInitialze -= OnInitialize;
+
+		CheckAchieve(StatusType.Attack, SDataManager.Player._lvAttack);
+		CheckAchieve(StatusType.Critical, SDataManager.Player._lvCritical);
+		CheckAchieve(StatusType.Defense, SDataManager.Player._lvDefense);
+		CheckAchieve(StatusType.health, SDataManager.Player._lvHealth);
 	}
 
 	public void CheckAchieve(StatusType status, int level)

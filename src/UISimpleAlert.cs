@@ -71,12 +71,12 @@ public class UISimpleAlert : UIBase
     }
 
     /// <summary>
-    /// Shows immediately when nothing is queued. Errors always show immediately and replace the
+    /// Shows immediately when nothing is shown or queued. Errors always show immediately and replace the
     /// current text, while queued messages keep their order.
     /// </summary>
     public static void SetMessage(string text, AlertType type = AlertType.Alert)
     {
-        if (Instance._messages.Count <= 0 || type == AlertType.Error)
+        if ((Instance._messages.Count <= 0 && Instance._label.alpha <= 0.0f) || type == AlertType.Error)
         {
             Instance._label.text = text;
             Instance._label.color = Instance.GetMessageColor(type);

@@ -179,7 +179,12 @@ namespace UnityEngine
 			return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
 		}
 
-		public Object LoadAsset(string name) { return mainAsset; }
+		/// <summary>The asset is named after the asset path asked for, as Unity names assets.</summary>
+		public Object LoadAsset(string name)
+		{
+			mainAsset.name = Path.GetFileNameWithoutExtension(name);
+			return mainAsset;
+		}
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{

@@ -312,7 +312,7 @@ namespace UnityEngine
 			for (Type t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
 			{
 				list.AddRange(t.GetFields(Members).Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
-					&& !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !f.IsLiteral && !typeof(Delegate).IsAssignableFrom(f.FieldType)));
+					&& !f.IsDefined(typeof(NonSerializedAttribute), false) && f.FieldType != typeof(object[]) && !f.IsInitOnly && !f.IsLiteral && !typeof(Delegate).IsAssignableFrom(f.FieldType)));
 			}
 			return _fields[type] = list.ToArray();
 		}
