@@ -14,6 +14,7 @@ namespace UnityEngine
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		static int _frame;
+		static bool _quitSent;
 		static readonly List<GameObject> _objects = new List<GameObject>();
 		static readonly List<Object> _toDestroy = new List<Object>();
 		static readonly List<Coroutine> _coroutines = new List<Coroutine>();
@@ -184,7 +185,8 @@ namespace UnityEngine
 		/// <summary>The host's: the application quits.</summary>
 		public static void Quit()
 		{
-			QuitRequested = true;
+			if (_quitSent) return;
+			_quitSent = QuitRequested = true;
 			foreach (Component c in ActiveComponents()) Send(c, "OnApplicationQuit");
 		}
 
@@ -209,7 +211,7 @@ namespace UnityEngine
 			_coroutines.Clear();
 			_nextTouches.Clear();
 			_nextKeysUp.Clear();
-			QuitRequested = false;
+			QuitRequested = _quitSent = false;
 			Time.time = 0f;
 		}
 		#endregion
