@@ -31,7 +31,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public TouchPhase phase;
 	}
 
@@ -42,7 +41,7 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return Host._touches[index]; }
 	}
 
-	public enum SystemLanguage { English, Korean, Japanese }
+	public enum SystemLanguage { English, Japanese }
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 

@@ -20,6 +20,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> _coroutines = new List<Coroutine>();
 		static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> _fields = new Dictionary<Type, FieldInfo[]>();
+		static readonly MethodInfo _memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 		internal static readonly Dictionary<string, Object> _prefabs = new Dictionary<string, Object>();
 		internal static readonly List<Touch> _touches = new List<Touch>(), _nextTouches = new List<Touch>();
 		internal static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>(), _nextKeysUp = new HashSet<KeyCode>();
@@ -40,10 +41,10 @@ namespace UnityEngine
 		}
 
 		#region messages
-		internal static bool Send(Component target, string name, object arg = null)
+		internal static void Send(Component target, string name, object arg = null)
 		{
 			MethodInfo method = Find(target.GetType(), name, arg != null);
-			if (method == null) return false;
+			if (method == null) return;
 			try
 			{
 				method.Invoke(target, method.GetParameters().Length == 1 ? new object[] { arg } : null);
@@ -52,7 +53,6 @@ namespace UnityEngine
 			{
 				Debug.LogException(e.InnerException);
 			}
-			return true;
 		}
 
 		static MethodInfo Find(Type type, string name, bool withArg)
@@ -164,7 +164,7 @@ namespace UnityEngine
 		public static void SetTouches(params TouchPhase[] phases)
 		{
 			_nextTouches.Clear();
-			for (int i = 0; i < phases.Length; i++) _nextTouches.Add(new Touch { fingerId = i, phase = phases[i] });
+			for (int i = 0; i < phases.Length; i++) _nextTouches.Add(new Touch { phase = phases[i] });
 		}
 
 		/// <summary>The host's: a key released in the next frame.</summary>
@@ -335,7 +335,7 @@ namespace UnityEngine
 		{
 			if (!(original is GameObject) && !(original is Component))
 			{
-				Object copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
+				Object copy = (Object)_memberwiseClone.Invoke(original, null);
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -398,7 +398,7 @@ namespace UnityEngine
 			}
 			if (value.GetType().IsDefined(typeof(SerializableAttribute), false))
 			{
-				object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+				object copy = _memberwiseClone.Invoke(value, null);
 				foreach (FieldInfo f in SerializedFields(value.GetType()))
 					f.SetValue(copy, CopyValue(f.GetValue(value), map));
 				return copy;
