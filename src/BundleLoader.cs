@@ -135,9 +135,9 @@ public class BundleLoader : MonoBehaviour
             else
             {
                 //Load on external directory
-                string cachePath = string.Format("{0}/", Application.temporaryCachePath);
+                string cachePath = Application.temporaryCachePath + "/Bundle/";
                 string bundlePath = string.Format("{0}{1}.{2}", PREPAREPATH, path, extention);
-                bundlePath = string.Format("{0}{1}{2}{3}", cachePath, bundlePath.Replace('/', '-'), BUNDLEEXTENTION, MANIFESTEXTENTION);
+                bundlePath = string.Format("{0}{1}{2}{3}", cachePath, bundlePath.Replace('/', '-').ToLower(), BUNDLEEXTENTION, MANIFESTEXTENTION);
                 AssetBundle bundle = AssetBundle.LoadFromFile(bundlePath);
                 if (bundle != null && bundle.mainAsset != null)
                 {
@@ -175,8 +175,8 @@ public class BundleLoader : MonoBehaviour
             SceneManager.LoadScene(Instance.LOADINGSCENE, LoadSceneMode.Single);
 
         //External Bundle
-        string filePath = string.Format("{0}/", Application.temporaryCachePath);
-        string bundlePath = string.Format("{0}{1}{2}", filePath, sceneName.Replace('/', '-'), BUNDLEEXTENTION);
+        string filePath = Application.temporaryCachePath + "/Bundle/";
+        string bundlePath = string.Format("{0}{1}{2}", filePath, sceneName.Replace('/', '-').ToLower(), BUNDLEEXTENTION);
         Instance._parentScene.StartCoroutine(Instance.DownloadStreamScene(bundlePath, sceneName));
     }
 
@@ -202,9 +202,9 @@ public class BundleLoader : MonoBehaviour
             SceneManager.LoadScene(Instance.LOADINGSCENE, LoadSceneMode.Single);
 
         //External Bundle
-        string filePath = string.Format("{0}/", Application.temporaryCachePath);
-        string baseBundlePath = string.Format("{0}{1}{2}", filePath, baseScene.Replace('/', '-'), BUNDLEEXTENTION);
-        string addBundlePath = string.Format("{0}{1}{2}", filePath, addiveScene.Replace('/', '-'), BUNDLEEXTENTION);
+        string filePath = Application.temporaryCachePath + "/Bundle/";
+        string baseBundlePath = string.Format("{0}{1}{2}", filePath, baseScene.Replace('/', '-').ToLower(), BUNDLEEXTENTION);
+        string addBundlePath = string.Format("{0}{1}{2}", filePath, addiveScene.Replace('/', '-').ToLower(), BUNDLEEXTENTION);
 
         Instance._parentScene.StartCoroutine(Instance.DownloadStreamScene(baseBundlePath, addBundlePath, baseScene, addiveScene));
     }

@@ -156,18 +156,17 @@ public class PartsTests : EngineTest
 	[Fact]
 	public void BundleLoader_LoadDependence_LoadsTheManifestsBundles()
 	{
-		Cached("Dep/A", "a");
-		Cached("Dep/B", "b");
-		File.WriteAllText(Path.Combine(_cache, "Assets-Bundle-Hero.prefab.unity3d.manifest"), "Dep/A\nDep/B\n");
-		File.WriteAllText(Path.Combine(_cache, "Assets-Bundle-Empty.prefab.unity3d.manifest"), "\n");
+		string a = BundleName("Dep/A"), b = BundleName("Dep/B"), hero = "assets-bundle-hero.prefab.unity3d.manifest";
+		Server("versions.txt", "1\t" + a + "\r1\t" + b + "\r1\t" + hero, a, "a", b, "b", hero, "Dep/A\nDep/B\n");
+		Assert.Equal(1, Download("versions.txt"));
+		File.WriteAllText(Path.Combine(_cache, "Bundle", "assets-bundle-empty.prefab.unity3d.manifest"), "\n");
 
 		BundleLoader.LoadDependence("Hero", typeof(TextAsset), "prefab");
+		BundleLoader.LoadDependence("Ghost", typeof(TextAsset), "prefab");
+		BundleLoader.LoadDependence("Empty", typeof(TextAsset), "prefab");
 		Directory.Delete(Path.Combine(_cache, "Bundle"), true);
 		Assert.Equal("a", BundleLoader.Load<TextAsset>("Dep/A").text);
 		Assert.Equal("b", BundleLoader.Load<TextAsset>("Dep/B").text);
-
-		BundleLoader.LoadDependence("Ghost", typeof(TextAsset), "prefab");
-		BundleLoader.LoadDependence("Empty", typeof(TextAsset), "prefab");
 		Assert.True(Logged("Can't load manifest file ---> Ghost"));
 		Assert.True(Logged("No exist dependencies object in Manifest ---> Empty"));
 	}
@@ -189,8 +188,9 @@ public class PartsTests : EngineTest
 	[Fact]
 	public void BundleLoader_LoadScene_LoadsCachedSceneBundlesAfterTheLoadingScene()
 	{
+		Directory.CreateDirectory(Path.Combine(_cache, "Bundle"));
 		foreach (string scene in new[] { "Battle", "Town", "Shop" })
-			File.WriteAllText(Path.Combine(_cache, "Scenes-" + scene + ".unity.unity3d"), scene);
+			File.WriteAllText(Path.Combine(_cache, "Bundle", "scenes-" + scene.ToLower() + ".unity.unity3d"), scene);
 		Runner parent = Add<Runner>("SceneParent");
 		UnityEngine.Object.DontDestroyOnLoad(parent);
 		UnityEngine.Object.DontDestroyOnLoad(BundleLoader.Instance);
