@@ -230,7 +230,7 @@ public class UIScrollViewLoop : UIWrapContent
 
 		int		maxPos	= maxIndex * itemSize;
 		// When all items fit, wrapping is switched off, and OnMove checks enabled.
-		if (mPanel.width > maxPos)
+		if ((mHorizontal ? mPanel.width : mPanel.height) > maxPos)
 			enabled = false;
 		else
 			enabled = true;

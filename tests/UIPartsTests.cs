@@ -483,4 +483,24 @@ public class UIPartsTests : EngineTest
 		Scroll(panel, 350f);
 		Assert.Empty(got);
 	}
+
+	[Fact]
+	public void ScrollViewLoopWrapsAVerticalListInAPanelWiderThanItsRows()
+	{
+		var got = new List<(string, int)>();
+		var (loop, panel, prefab) = ScrollList(got);
+		panel.GetComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
+		(panel.width, panel.height) = (960f, 350f);
+		loop.SetInfo<UILabel>(prefab, 8);
+		Frames(1);
+		Assert.Equal(5, loop.transform.childCount);
+
+		got.Clear();
+		for (float y = 50f; y <= 500f; y += 50f)
+		{
+			panel.transform.localPosition = new Vector3(0f, y, 0f);
+			panel.clipOffset = new Vector2(0f, -y);
+		}
+		Assert.Equal(new[] { 5, 6, 7 }, got.Select(g => g.Item2));
+	}
 }
