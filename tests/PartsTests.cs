@@ -391,6 +391,7 @@ public class PartsTests : EngineTest
 		c.AddState("Stand", 1f, "Stand", typeof(Stand));
 		c.AddState("Attack", 0.5f, "Stand", typeof(Attack));
 		c.AddState("Die", 1f, null, typeof(Die));
+		c.AddState("Shovel", 1f, null, typeof(Shoveling));
 		Animator animator = go.AddComponent<Animator>();
 		animator.runtimeAnimatorController = c;
 		foreach (FiniteStateRoot state in animator.GetBehaviours<FiniteStateRoot>()) state._stateName = state.GetType().Name;
@@ -429,6 +430,7 @@ public class PartsTests : EngineTest
 		ctrl.Play("Attack");
 		Assert.True(ctrl.IsPlaying("Attack"));
 		Assert.Equal("Stand", ctrl.PrevAnimation);
+		Frames(1);
 		Assert.Equal(2f, animator.speed);
 
 		ctrl._fixed.Add("Attack");
@@ -448,6 +450,20 @@ public class PartsTests : EngineTest
 		Seconds(2f);
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Die"));
 		Assert.True(ctrl.IsPlaying("Die"));
+
+		ctrl.Play("Shovel", true);
+		Frames(1);
+		ctrl.Play("Stand", true);
+		Assert.Equal("Shovel", ctrl.PrevAnimation);
+		Frames(1);
+		ctrl.Play("Shovel", true);
+		Frames(1);
+		ctrl.CrossFade("Stand", 0.25f);
+		Assert.Equal("Shovel", ctrl.PrevAnimation);
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Shovel"));
+		Frames(1);
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Stand"));
+		Assert.Equal("Stand", ctrl.CurrAnimation);
 		Assert.False(Logged("Exception"));
 	}
 

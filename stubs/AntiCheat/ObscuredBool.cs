@@ -31,6 +31,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
 		public static implicit operator bool(ObscuredBool value) { return value.Decrypt(); }
-		public override string ToString() { return Decrypt().ToString(); }
 	}
 }

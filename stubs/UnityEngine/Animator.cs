@@ -64,6 +64,7 @@ namespace UnityEngine
 		public float speed = 1f;
 
 		RuntimeAnimatorController.State _state;
+		string _asked;
 		float _time;
 		readonly Dictionary<RuntimeAnimatorController.State, StateMachineBehaviour[]> _behaviours = new Dictionary<RuntimeAnimatorController.State, StateMachineBehaviour[]>();
 
@@ -85,12 +86,21 @@ namespace UnityEngine
 			return _state == null ? new AnimatorStateInfo() : new AnimatorStateInfo(_state.name, _state.length, _time);
 		}
 
-		/// <summary>States switch at once, so there is never a next state.</summary>
+		/// <summary>States switch without a transition, so there is never a next state.</summary>
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 
-		public void Play(string stateName) { Switch(stateName); }
+		public void Play(string stateName) { Ask(stateName); }
 
-		public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Switch(stateName); }
+		public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Ask(stateName); }
+
+		/// <summary>The state asked for is entered on the next update.</summary>
+		void Ask(string stateName)
+		{
+			if (runtimeAnimatorController?.states.Find(s => s.name == stateName) == null)
+				Debug.LogWarning("Animator.Play: State could not be found: " + stateName);
+			else
+				_asked = stateName;
+		}
 
 		void Switch(string stateName)
 		{
@@ -114,15 +124,20 @@ namespace UnityEngine
 		internal void Tick(float deltaTime)
 		{
 			if (runtimeAnimatorController == null || runtimeAnimatorController.states.Count == 0) return;
-			if (_state == null)
+			if (_state == null && _asked == null)
 			{
 				Switch(runtimeAnimatorController.states[0].name);
 				return;
 			}
+			if (_asked != null)
+			{
+				string asked = _asked;
+				_asked = null;
+				Switch(asked);
+			}
 			RuntimeAnimatorController.State state = _state;
 			AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
 			foreach (StateMachineBehaviour b in Behaviours(state)) Call(() => b.OnStateUpdate(this, info, 0));
-			if (_state != state) return;
 
 			float before = _time;
 			_time += deltaTime * speed;
@@ -131,7 +146,7 @@ namespace UnityEngine
 				float at = e.Key * state.length;
 				if (before < at && at <= _time) gameObject.SendMessage(e.Value);
 			}
-			if (_state == state && state.next != null && _time >= state.length) Switch(state.next);
+			if (_asked == null && state.next != null && _time >= state.length) Switch(state.next);
 		}
 
 		static void Call(Action action)

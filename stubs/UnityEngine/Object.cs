@@ -173,13 +173,9 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return _go.GetComponent<T>(); }
 
-		public Component GetComponent(Type type) { return _go.GetComponent(type); }
-
 		public T GetComponentInChildren<T>() { return _go.GetComponentInChildren<T>(); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _go.GetComponentsInChildren<T>(includeInactive); }
-
-		public void SendMessage(string methodName, object value = null) { _go.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
