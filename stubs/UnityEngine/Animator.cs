@@ -64,7 +64,7 @@ namespace UnityEngine
 		public float speed = 1f;
 
 		RuntimeAnimatorController.State _state;
-		string _asked;
+		RuntimeAnimatorController.State _asked;
 		float _time;
 		readonly Dictionary<RuntimeAnimatorController.State, StateMachineBehaviour[]> _behaviours = new Dictionary<RuntimeAnimatorController.State, StateMachineBehaviour[]>();
 
@@ -94,22 +94,18 @@ namespace UnityEngine
 		public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Ask(stateName); }
 
 		/// <summary>The state asked for is entered on the next update.</summary>
-		void Ask(string stateName)
-		{
-			if (runtimeAnimatorController?.states.Find(s => s.name == stateName) == null)
-				Debug.LogWarning("Animator.Play: State could not be found: " + stateName);
-			else
-				_asked = stateName;
-		}
+		void Ask(string stateName) { _asked = Find(stateName) ?? _asked; }
 
-		void Switch(string stateName)
+		RuntimeAnimatorController.State Find(string stateName)
 		{
 			RuntimeAnimatorController.State state = runtimeAnimatorController?.states.Find(s => s.name == stateName);
-			if (state == null)
-			{
-				Debug.LogWarning("Animator.Play: State could not be found: " + stateName);
-				return;
-			}
+			if (state == null) Debug.LogWarning("Animator.Play: State could not be found: " + stateName);
+			return state;
+		}
+
+		void Switch(RuntimeAnimatorController.State state)
+		{
+			if (state == null) return;
 			if (_state != null)
 			{
 				AnimatorStateInfo exit = GetCurrentAnimatorStateInfo(0);
@@ -126,12 +122,12 @@ namespace UnityEngine
 			if (runtimeAnimatorController == null || runtimeAnimatorController.states.Count == 0) return;
 			if (_state == null && _asked == null)
 			{
-				Switch(runtimeAnimatorController.states[0].name);
+				Switch(runtimeAnimatorController.states[0]);
 				return;
 			}
 			if (_asked != null)
 			{
-				string asked = _asked;
+				RuntimeAnimatorController.State asked = _asked;
 				_asked = null;
 				Switch(asked);
 			}
@@ -146,7 +142,7 @@ namespace UnityEngine
 				float at = e.Key * state.length;
 				if (before < at && at <= _time) gameObject.SendMessage(e.Value);
 			}
-			if (_asked == null && state.next != null && _time >= state.length) Switch(state.next);
+			if (_asked == null && state.next != null && _time >= state.length) Switch(Find(state.next));
 		}
 
 		static void Call(Action action)
