@@ -21,6 +21,7 @@ public class BundleDownloader : MonoBehaviour {
 	private Dictionary<string, Dictionary<string, int>> _updateVersion = new Dictionary<string, Dictionary<string, int>>();
 
 	private Dictionary<string, List<string>> _downloadList = new Dictionary<string, List<string>>();
+	private List<string> _failedList = new List<string>();
 
 	public static BundleDownloader Instance { get { return _instance; }}
 	private static BundleDownloader _instance = null;
@@ -94,6 +95,7 @@ public class BundleDownloader : MonoBehaviour {
 			} else {
 				Debug.Log("Error("+ www.isDone +") : "+www.error);
 			}
+			www.Dispose();
 		}
 
 		StopCoroutine(DownloadUpdateList());
@@ -185,7 +187,9 @@ public class BundleDownloader : MonoBehaviour {
 					File.WriteAllBytes(localPath, www.bytes);
 				} else {
 					Debug.LogWarning("FailedBundleData : " + www.isDone + " > " + www.error);
+					_failedList.Add(pair.Key);
 				}
+				www.Dispose();
 			}
 
 			listIndex += 1;
@@ -202,6 +206,10 @@ public class BundleDownloader : MonoBehaviour {
 	private IEnumerator DownloadBundleList(string cachePath) {
 		for (int idx = 0; idx < m_checkList.Count; idx++)
 		{
+			// A list whose bundles did not all download keeps its old versions, so they are fetched again.
+			if(_failedList.Contains(m_checkList[idx])) {
+				continue;
+			}
             string urlPath = Application.webSecurityHostUrl + m_checkList[idx];
         
             WWW www = new WWW(urlPath);
@@ -219,6 +227,7 @@ public class BundleDownloader : MonoBehaviour {
 			} else {
 				Debug.LogWarning("FailedBundleList : " + www.isDone + " > " + www.error);
 			}
+			www.Dispose();
 		}
 
 		StopCoroutine(DownloadBundleList(cachePath));

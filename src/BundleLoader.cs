@@ -104,7 +104,7 @@ public class BundleLoader : MonoBehaviour
         AssetBundle bundle = null;
         if (Instance._loadBundleList.TryGetValue(targetPath, out bundle))
         {
-            return bundle.mainAsset;
+            return bundle.LoadAsset(bundlePath, type);
         }
 
         if (File.Exists(targetPath))
@@ -113,7 +113,7 @@ public class BundleLoader : MonoBehaviour
             if (bundle != null)
             {
                 Instance._loadBundleList.Add(targetPath, bundle);
-                UnityEngine.Object asset = bundle.LoadAsset(bundlePath);
+                UnityEngine.Object asset = bundle.LoadAsset(bundlePath, type);
                 return asset;
             }
         }
@@ -233,7 +233,7 @@ public class BundleLoader : MonoBehaviour
     }
     
 
-    public static void Unload(string path, string extention = "")
+    public static void Unload(string path, string extention = "prefab")
     {
         string cachePath = Application.temporaryCachePath + "/Bundle/";
 

@@ -106,7 +106,7 @@ public class PartsTests : EngineTest
 	{
 		string korean = BundleName("Localize/Korean"), b = BundleName("Notes/B"), c = BundleName("Notes/C");
 		string list = "2\t" + korean + "\r1\t" + b + "\r1\t" + c;
-		Server("versions.txt", list, korean, "ENEMY_1 = Gobeullin", b, "new B", c, "new C");
+		string server = Server("versions.txt", list, korean, "ENEMY_1 = Gobeullin", b, "new B", c, "new C");
 		Cached("Localize/Korean", "ENEMY_1 = old");
 		string cachedB = Cached("Notes/B", "old B");
 		File.WriteAllText(Path.Combine(_cache, "Bundle", "versions.txt"), "1\t" + korean + "\r1\t" + b);
@@ -120,6 +120,12 @@ public class PartsTests : EngineTest
 		Assert.Equal("new C", BundleLoader.Load<TextAsset>("Notes/C").text);
 		LocalizationSetting.Instance.SelectLanguage("Korean");
 		Assert.Equal("Gobeullin", Localization.Get("ENEMY_1"));
+
+		// A newer C that fails to download leaves the local list as it was, so C is asked for again.
+		File.WriteAllText(Path.Combine(server, "versions.txt"), list.Replace("1\t" + c, "2\t" + c));
+		File.Delete(Path.Combine(server, c));
+		Assert.Equal(1, Download("versions.txt"));
+		Assert.Equal(list, File.ReadAllText(Path.Combine(_cache, "Bundle", "versions.txt")));
 	}
 
 	[Fact]
@@ -179,7 +185,7 @@ public class PartsTests : EngineTest
 		File.WriteAllText(file, "v2");
 		Assert.Same(first, BundleLoader.Load<TextAsset>("Notes/A"));
 
-		BundleLoader.Unload("Notes/A", "prefab");
+		BundleLoader.Unload("Notes/A");
 
 		Assert.True(first == null);
 		Assert.Equal("v2", BundleLoader.Load<TextAsset>("Notes/A").text);

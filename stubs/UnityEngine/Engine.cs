@@ -178,9 +178,10 @@ namespace UnityEngine
 			return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
 		}
 
-		/// <summary>The asset is named after the asset path asked for, as Unity names assets.</summary>
-		public Object LoadAsset(string name)
+		/// <summary>The asset is named after the asset path asked for, as Unity names assets; none when it is not of the type asked for.</summary>
+		public Object LoadAsset(string name, Type type)
 		{
+			if (!type.IsInstanceOfType(mainAsset)) return null;
 			mainAsset.name = Path.GetFileNameWithoutExtension(name);
 			return mainAsset;
 		}
