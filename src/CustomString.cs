@@ -10,23 +10,23 @@ public class CustomString
         return _buffer.ToString();
     }
 
-    public static string Replace(string compare, string arg)
+    public static string Replace(string source, string compare, string arg)
     {
-        StringBuilder _buffer = new StringBuilder();
+        StringBuilder _buffer = new StringBuilder(source);
         _buffer = _buffer.Replace(compare, arg);
         return _buffer.ToString();
     }
 
-    public static string Insert(int index, string arg)
+    public static string Insert(string source, int index, string arg)
     {
-        StringBuilder _buffer = new StringBuilder();
+        StringBuilder _buffer = new StringBuilder(source);
         _buffer = _buffer.Insert(index, arg);
         return _buffer.ToString();
     }
 
-    public static string Remove(int index, int length)
+    public static string Remove(string source, int index, int length)
     {
-        StringBuilder _buffer = new StringBuilder();
+        StringBuilder _buffer = new StringBuilder(source);
         _buffer = _buffer.Remove(index, length);
         return _buffer.ToString();
     }

@@ -54,8 +54,9 @@ public class MasterDataManager
 	{
 		Instance._listAchieve.Clear();
 		Instance._dicAchieve.Clear();
-		// The Achieve table must have loaded, because GetLoadDB returns null for a missing table.
+		// GetLoadDB returns null for a missing table, which leaves its list empty.
 		MasterDataDB db = GetLoadDB("Achieve");
+		if (db == null) return;
 
 		for (int j = 0; j < db.count; j++)
 		{
@@ -73,6 +74,7 @@ public class MasterDataManager
 		Instance._listCharacter.Clear();
 		Instance._dicCharacter.Clear();
 		MasterDataDB db = GetLoadDB("Character");
+		if (db == null) return;
 
 		for (int j = 0; j < db.count; j++)
 		{
@@ -89,6 +91,7 @@ public class MasterDataManager
 		Instance._listStore.Clear();
 		Instance._dicStore.Clear();
 		MasterDataDB db = GetLoadDB("Store");
+		if (db == null) return;
 
 		for (int j = 0; j < db.count; j++)
 		{
@@ -181,9 +184,8 @@ public class MasterDataManager
 						// The sheet list is decoded as UTF-16 little-endian, not UTF-8.
 						charData = System.Text.Encoding.Unicode.GetChars(www.bytes);
 						readData = new string(charData, 0, charData.Length);
-						// Names are split only on '\n', so any '\r' or a trailing newline becomes
-						// part of a name and of its file path.
-						_loadDataNames = readData.Split(new char[] { '\n' });
+						// Names are split on line ends, and empty lines are skipped.
+						_loadDataNames = readData.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 					}
 
 					if (_loadDataNames != null)

@@ -47,7 +47,7 @@ public class SDataManager : MonoBehaviour
 	void Awake()
 	{
 		// Only the first instance survives, and later copies destroy themselves.
-		if (_instance == null)
+		if (_instance == null || _instance == this)
 		{
 			_instance   = this;
 			DontDestroyOnLoad( gameObject );

@@ -13,6 +13,7 @@ using Xunit;
 public class PartsTests : EngineTest
 {
 	public class Runner : MonoBehaviour { }
+	public class ReadsSaveOnAwake : MonoBehaviour { void Awake() { SDataManager.Instance.ToString(); } }
 
 	public class Brain
 	{
@@ -667,6 +668,37 @@ public class PartsTests : EngineTest
 		Frames(2);
 		Assert.Equal(2, done);
 		Assert.False(Logged("Loaded Master Data"));
+
+		// A missing table file leaves its list empty, and the load still calls back.
+		string achieve = Path.Combine(Application.streamingAssetsPath, "MasterData", "Achieve.lhj");
+		File.Move(achieve, achieve + ".off");
+		try { manager.Clear(); manager.Load(() => done++); Frames(10); }
+		finally { File.Move(achieve + ".off", achieve); manager.Clear(); }
+		Assert.Equal(3, done);
+		Assert.Empty(DataAchieve.GetList());
+		Assert.Equal(3, DataCharacter.GetList().Count);
+	}
+
+	[Fact]
+	public void SDataManager_ReadByAnotherAwakeFirst_StaysAndLoads()
+	{
+		Transform scene = new GameObject("Scene").transform;
+		scene.gameObject.SetActive(false);
+		Add<ReadsSaveOnAwake>("Reader", scene);
+		SDataManager data = Add<SDataManager>("SDataManager", scene);
+		scene.gameObject.SetActive(true);
+		Frames(10);
+
+		Assert.True(data != null && SDataManager.Instance == data);
+		Assert.True(Logged("Game is Initialized Complete"));
+	}
+
+	[Fact]
+	public void CustomString_ReplaceInsertRemove_EditTheGivenString()
+	{
+		Assert.Equal("Lv.10", CustomString.Replace("Lv 10", " ", "."));
+		Assert.Equal("Lv.10", CustomString.Insert("Lv10", 2, "."));
+		Assert.Equal("Lv.1", CustomString.Remove("Lv.10", 4, 1));
 	}
 
 	[Fact]
