@@ -22,6 +22,7 @@ public class Character : MonoBehaviour
 			DataCharacter data = DataCharacter.GetData(id);
 			
 			res = BundleLoader.Load<Character>(data._ResourcePath);
+			if (res == null) return null;
 			CharacterCache.Add(id, res);
 		}
 

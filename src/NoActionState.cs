@@ -28,7 +28,7 @@ public class Stand : FiniteStateRoot
     /// </summary>
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if (_character._animator.CurrAnimation != "Stand")
+        if (_character != null && _character._animator.CurrAnimation != "Stand")
             _character._animator.CurrAnimation = "Stand";
     }
 }

@@ -92,7 +92,7 @@ public class Status : MonoBehaviour
 
 	public void OnHeal(int health)
 	{
-		_curHealth += health;
+		_curHealth = Mathf.Min(_curHealth + health, _maxHealth);
 	}
 
 	public int OnDamage(int damage, float critical = 0f)

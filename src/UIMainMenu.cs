@@ -355,12 +355,18 @@ public class UIMainMenu : UIBase
 
 	public void OnAds()
 	{
+		// Nothing is shown or counted until an interstitial has loaded.
+		if (!_isLoadedInstitial)
+		{
+			return;
+		}
+		_isLoadedInstitial = false;
+
 		if (UM_AdManager.IsInited)
 		{
 			UM_AdManager.ShowInterstitialAd();
 		}
 
-		// The count rises even when the ad manager is not inited and no ad is shown.
 		_viewAdsCount++;
 		if (3 <= _viewAdsCount)
 		{

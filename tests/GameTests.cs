@@ -277,6 +277,9 @@ public class GameTests : EngineTest, IDisposable
 			Frames(1);
 			Assert.Equal(600 * view, Save.Gold);
 			Assert.Equal(view < 3, Enabled("Ads"));
+			Host.Click(Find("Ads"));	// the next ad is still loading: nothing shows and no view counts
+			Assert.Equal(view < 3, Enabled("Ads"));
+			Frames(1);
 		}
 		long unlock = DateTime.Now.AddMinutes(30).Ticks;
 		Assert.InRange(Save._nextAds, unlock - TimeSpan.TicksPerSecond * 5, unlock);
@@ -427,10 +430,28 @@ public class GameTests : EngineTest, IDisposable
 		Assert.Equal(27, target.OnDamage(20, 100f));	// critical 100 always hits: 20 x 1.5 - 3
 		Assert.Equal(1, target.OnDamage(3, 0f));	// at least 1
 		Assert.Equal(55, (int)target._curHealth);
+		target.OnHeal(50);
+		Assert.Equal(100, (int)target._curHealth);	// not above the maximum
 		Assert.Equal(0, deaths);
 		target.OnDamage(200, 0f);
 		Assert.Equal(0, (int)target._curHealth);
 		Assert.Equal(1, deaths);
+	}
+
+	[Fact]
+	public void CharacterLoadKeepsNoMissingPrefabAndLoadsItOnceRegistered()
+	{
+		Start();
+		MasterDataManager.Instance._dicCharacter[99] = new DataCharacter { ID = 99, _ResourcePath = "Character/Later" };
+		Transform at = new GameObject("At").transform;
+		Assert.Null(Character.OnCharacterLoad(99, at));
+
+		GameObject prefab = new GameObject("Later");
+		prefab.SetActive(false);
+		prefab.AddComponent<Character>();
+		Host.RegisterPrefab("Character/Later", prefab);
+		Assert.Equal("Later", Character.OnCharacterLoad(99, at).name);
+		MasterDataManager.Instance._dicCharacter.Remove(99);
 	}
 
 	[Fact]

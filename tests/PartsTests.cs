@@ -471,6 +471,12 @@ public class PartsTests : EngineTest
 		Frames(1);
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Stand"));
 		Assert.Equal("Stand", ctrl.CurrAnimation);
+
+		// Stand on an animator without a Character skips its updates.
+		RuntimeAnimatorController prop = new RuntimeAnimatorController();
+		prop.AddState("Stand", 1f, "Stand", typeof(Stand));
+		new GameObject("Prop").AddComponent<Animator>().runtimeAnimatorController = prop;
+		Frames(2);
 		Assert.False(Logged("Exception"));
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for Ultimate Mobile (sign-in / billing / ad services, not rebuilt): ads load and close
-// on a later frame; banners get a new id each.
+// on a later frame, and only a loaded ad shows; banners get a new id each.
 using System;
 using UnityEngine;
 
@@ -17,6 +17,7 @@ public static class UM_AdManager
 	public static bool IsInited { get; private set; }
 
 	static int _lastBannerId;
+	static bool _loaded;
 
 	public static void Init()
 	{
@@ -25,11 +26,13 @@ public static class UM_AdManager
 
 	public static void LoadInterstitialAd()
 	{
-		UM_Dispatcher.Later(() => OnInterstitialLoaded?.Invoke());
+		UM_Dispatcher.Later(() => { _loaded = true; OnInterstitialLoaded?.Invoke(); });
 	}
 
 	public static void ShowInterstitialAd()
 	{
+		if (!_loaded) return;
+		_loaded = false;
 		UM_Dispatcher.Later(() => OnInterstitialClosed?.Invoke());
 	}
 
