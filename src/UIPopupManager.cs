@@ -28,7 +28,7 @@ public class UIPopupManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// When set, each Show first hides and clears every popup, so only one stays open.
+	/// When set, each Show first hides every popup, so only one stays open.
 	/// </summary>
 	public bool				IsOnePopup				= false;
 	public bool				IsImmediateLoad			= false;
@@ -521,12 +521,12 @@ public class UIPopupManager : MonoBehaviour
 
 		for (int i = 0; i < PopupList.Count; i++)
 		{
-			// Every popup is removed from the list, including ones not marked IsDestroyWhenClosed,
-			// so later Show calls must load them again.
+			// Only popups marked IsDestroyWhenClosed leave the list, as in Hide; the others are kept
+			// for later Show calls.
 			PopupList[i].Hide();
 		}
 		
-		PopupList.Clear();
+		PopupList.RemoveAll(data => data.IsDestroyWhenClosed);
 
 		CallGCCollect();
 	}

@@ -205,7 +205,7 @@ public class UIScrollViewLoop : UIWrapContent
 				go.transform.localPosition	= Vector3.zero;
 				go.transform.localScale		= Vector3.one;
 				// Zero-padded names such as ScrollItem001 keep name order equal to creation order.
-				go.name		= string.Format("ScrollItem{0}", (i + 1).ToString("00#"));
+				go.name		= string.Format("ScrollItem{0}", (mChildren.Count + 1).ToString("00#"));
 
 				mChildren.Add(go.transform);
 				mChildrenComp.Add(go.GetComponent< T >());

@@ -24,6 +24,7 @@ public class UISimpleAlert : UIBase
 
     public float _duration = 2.0f;
     private float _elapseTime;
+    private bool _isShowing;
 
     private Queue<Message> _messages = new Queue<Message>();
 
@@ -76,8 +77,10 @@ public class UISimpleAlert : UIBase
     /// </summary>
     public static void SetMessage(string text, AlertType type = AlertType.Alert)
     {
-        if ((Instance._messages.Count <= 0 && Instance._label.alpha <= 0.0f) || type == AlertType.Error)
+        // A message counts as shown from the moment it is set, before its fade-in raises the alpha.
+        if ((Instance._messages.Count <= 0 && !Instance._isShowing) || type == AlertType.Error)
         {
+            Instance._isShowing = true;
             Instance._label.text = text;
             Instance._label.color = Instance.GetMessageColor(type);
             Instance._tweenAlpha.ResetToBeginning();
@@ -131,6 +134,7 @@ public class UISimpleAlert : UIBase
             {
                 // With nothing left in the queue the label is cleared so stale text is not shown
                 // again.
+                _isShowing = false;
                 _label.text = string.Empty;
             }
         }

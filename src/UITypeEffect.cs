@@ -44,21 +44,21 @@ public class UITypeEffect : MonoBehaviour
                 char str = _text[index];
                 // NGUI markup in brackets is copied as a whole in one step. The label is not
                 // updated here, so the tag appears with the next character.
-                if (str == '[')
+                // A '[' with no ']' after it is an ordinary character.
+                if (str == '[' && _text.IndexOf(']', index) >= 0)
                 {
                     int startIndex = index;
-                    // Assumes a closing ']'. Without one, IndexOf gives -1 and the length goes to
-                    // zero or below.
                     int endIndex = _text.IndexOf(']', startIndex) + 1;
                     int length = endIndex - startIndex;
 
                     _elapse += length;
-                    _elapseText += _text.Substring(startIndex, length);
+                    _elapseText = _text.Substring(0, endIndex);
                     index = (int)_elapse - 1;
                 }
                 else
                 {
-                    _elapseText += _text[index];
+                    // Characters passed over in one step are revealed with this one.
+                    _elapseText = _text.Substring(0, index + 1);
                     _label.text = _elapseText;
                 }
             }

@@ -112,6 +112,12 @@ public class UIPartsTests : EngineTest
 		m.HideTopPopup();
 		Assert.Equal((true, false), (alert.IsVisible, question.IsVisible));
 		Assert.Single(m.ReservedPopup);
+
+		// One popup at a time: the loaded popups are hidden and kept, not loaded again.
+		m.IsOnePopup = true;
+		Assert.Same(question, m.Show<UIPopupQuestion>());
+		Assert.Equal((false, true), (alert.IsVisible, question.IsVisible));
+		Assert.Equal(2, m.PopupList.Count);
 	}
 
 	[Fact]
@@ -326,9 +332,9 @@ public class UIPartsTests : EngineTest
 		});
 
 		UISimpleAlert.SetMessage("one", AlertType.Normal);
+		UISimpleAlert.SetMessage("two");	// sent in the same frame, it waits
 		Rgb(Color.white, label);
 		Frames(1);
-		UISimpleAlert.SetMessage("two");
 		Assert.Equal("one", label.text);
 		UISimpleAlert.SetMessage("bad", AlertType.Error);
 		Assert.Equal("bad", label.text);
@@ -424,6 +430,12 @@ public class UIPartsTests : EngineTest
 		}
 		Assert.Equal(new[] { "a0", "ab0", "ab0", "ab0", "ab[ff0000]c0", "ab[ff0000]c1", "ab[ff0000]c1" }, seen);
 		Assert.True(fx.IsFinish);
+
+		// Two characters a step: none is skipped.
+		(fx._perSecondChar, fx._label.text) = (4f, "abcdef");
+		fx.ResetToBeginning();
+		Frames(1, 0.5f);
+		Assert.Equal("abc", fx._label.text);
 	}
 
 	// A horizontal list 450 wide with items 100 apart, so six views.
