@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game's jobs J1-J12 through the player's main scene (clicks, taps, frames), and the rules they rest on.
+/// The game's jobs through the player's main scene (clicks, taps, frames), and the rules they rest on.
 /// </summary>
 public class GameTests : EngineTest, IDisposable
 {
@@ -100,7 +100,7 @@ public class GameTests : EngineTest, IDisposable
 
 	#region jobs
 	[Fact]
-	public void J1_StartShowsBarsLevelsAdRewardThenEnablesStart()
+	public void StartShowsBarsLevelsAdRewardThenEnablesStart()
 	{
 		MainScene.Build();
 		Assert.False(Enabled("Start"));
@@ -122,7 +122,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J2_BattleHitsEarnsGoldClearsStagesUntilTheHeroDiesAndRestartResumes()
+	public void BattleHitsEarnsGoldClearsStagesUntilTheHeroDiesAndRestartResumes()
 	{
 		Start();
 		Save.AddFreeGold(1500);
@@ -164,7 +164,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J3_TapsFillTheGaugeAndFullSpeedBoostsForThreeSeconds()
+	public void TapsFillTheGaugeAndFullSpeedBoostsForThreeSeconds()
 	{
 		Start();
 		Click("Start");
@@ -184,7 +184,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J4_UpgradesSpendGoldRaiseTheStatAndFollowWhatGoldAllows()
+	public void UpgradesSpendGoldRaiseTheStatAndFollowWhatGoldAllows()
 	{
 		Start();
 		Click("Attack");	// disabled: nothing changes
@@ -213,7 +213,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J5_CharacterScreenOpensWithLevelsAndValuesUpgradesAndCloses()
+	public void CharacterScreenOpensWithLevelsAndValuesUpgradesAndCloses()
 	{
 		Start();
 		Click("Ads");
@@ -236,7 +236,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J6_StoreListsRowsBuyShowsMaskUnpaidAddsNothingPaidAddsGold()
+	public void StoreListsRowsBuyShowsMaskUnpaidAddsNothingPaidAddsGold()
 	{
 		Start();
 		Assert.False(Shown("UIStore"));
@@ -267,7 +267,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J7_AdsGrantHalfTheUpgradeCostThenCooldownSurvivesRestartAndUnlocks()
+	public void AdsGrantHalfTheUpgradeCostThenCooldownSurvivesRestartAndUnlocks()
 	{
 		Start();
 		for (int view = 1; view <= 3; view++)
@@ -298,7 +298,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J8_TrophyShowsTheStageClearScores()
+	public void TrophyShowsTheStageClearScores()
 	{
 		Start();
 		Click("Trophy");
@@ -313,7 +313,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J9_UpgradesUnlockReachedAchievementsAndConnectionReportsLevels()
+	public void UpgradesUnlockReachedAchievementsAndConnectionReportsLevels()
 	{
 		Start();
 		Assert.True(Service.IsConnected);
@@ -331,7 +331,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J10_PauseAndQuitSaveEncryptedAndTheNextStartRestores()
+	public void PauseAndQuitSaveEncryptedAndTheNextStartRestores()
 	{
 		Start();
 		Save._lvAttack = 4;
@@ -367,7 +367,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J11_TamperedSaveValueRunsTheCheatHandlerWhichBuysGold8Unpaid()
+	public void TamperedSaveValueRunsTheCheatHandlerWhichBuysGold8Unpaid()
 	{
 		// The detector is static and reports once; restart it for this test's GameManager.
 		typeof(ObscuredCheatingDetector).GetProperty("IsRunning").SetValue(null, false);
@@ -392,7 +392,7 @@ public class GameTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void J12_EscapeQuitsAndSaves()
+	public void EscapeQuitsAndSaves()
 	{
 		Start();
 		Save.AddFreeGold(777);

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The reusable non-UI parts (J22-J33), set up as a scene or a caller would.
+/// The reusable non-UI parts, set up as a scene or a caller would.
 /// </summary>
 public class PartsTests : EngineTest
 {
@@ -52,7 +52,7 @@ public class PartsTests : EngineTest
 
 	static string BundleName(string path) { return ("Assets/Bundle/" + path + ".prefab").Replace('/', '-').ToLower() + ".unity3d"; }
 
-	#region J22 LocalizationSetting
+	#region LocalizationSetting
 	[Fact]
 	public void Localization_Awake_LoadsSystemLanguageFromResources_OnlyOnce()
 	{
@@ -79,7 +79,7 @@ public class PartsTests : EngineTest
 	}
 	#endregion
 
-	#region J23 BundleDownloader
+	#region BundleDownloader
 	string Server(params string[] files)
 	{
 		string dir = Path.Combine(_cache, "server");
@@ -144,7 +144,7 @@ public class PartsTests : EngineTest
 	}
 	#endregion
 
-	#region J24 BundleLoader
+	#region BundleLoader
 	[Fact]
 	public void BundleLoader_LoadsFromResourcesBeforeTheCache()
 	{
@@ -216,7 +216,7 @@ public class PartsTests : EngineTest
 	}
 	#endregion
 
-	#region J25 AudioManager
+	#region AudioManager
 	static AudioManager Audio(Action<AudioManager> wire = null)
 	{
 		return Wired<AudioManager>("AudioManager", a =>
@@ -268,7 +268,7 @@ public class PartsTests : EngineTest
 	}
 	#endregion
 
-	#region J26 DLog
+	#region DLog
 	[Fact]
 	public void DLog_AfterTheMainScene_KeepsErrors_AndLogFileHoldsOnlyErrorsAndExceptions()
 	{
@@ -312,7 +312,7 @@ public class PartsTests : EngineTest
 	}
 	#endregion
 
-	#region J27 ParticleController, J28 Billboard
+	#region ParticleController, Billboard
 	static ParticleController Effect(string name, bool destroy)
 	{
 		return Wired<ParticleController>(name, p =>
@@ -357,7 +357,7 @@ public class PartsTests : EngineTest
 	}
 	#endregion
 
-	#region J29 FSM
+	#region FSM
 	[Fact]
 	public void FSMObject_PassesEventsToTheProcessItRequires()
 	{
@@ -385,7 +385,7 @@ public class PartsTests : EngineTest
 	}
 	#endregion
 
-	#region J30 AnimationCtrl and the state scripts
+	#region AnimationCtrl and the state scripts
 	/// <summary>A character as the scene saves it: under its position, its animator's states named in the inspector.</summary>
 	static Character Hero()
 	{
@@ -498,7 +498,7 @@ public class PartsTests : EngineTest
 	}
 	#endregion
 
-	#region J31 inventory examples
+	#region inventory examples
 	static InvBaseItem Sword()
 	{
 		GameObject model = new GameObject("SwordModel");
@@ -586,7 +586,7 @@ public class PartsTests : EngineTest
 	}
 	#endregion
 
-	#region J32 MasterDataDB and the Data* look-ups, J33 MasterDataLoad
+	#region MasterDataDB and the Data* look-ups, MasterDataLoad
 	static MasterDataDB Table(params string[] rows)
 	{
 		return new MasterDataDB(new[] { "title", "types", "Int\tFloat\tBool\tV2\tV3\tV4\tColor\tText\tInts\tFloats\tTexts\tKinds\tKey\tKeys" }.Concat(rows).ToArray());

@@ -6,7 +6,7 @@ using Xunit;
 public class TestPopup : UIBase { }
 
 /// <summary>
-/// The reusable UI parts (J13-J21), set up as a scene or a caller would.
+/// The reusable UI parts, set up as a scene or a caller would.
 /// </summary>
 public class UIPartsTests : EngineTest
 {
