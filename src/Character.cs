@@ -28,7 +28,7 @@ public class Character : MonoBehaviour
 
 		targetScale = res.transform.localScale;
 
-		Character character = (Character)GameObject.Instantiate(res);
+		Character character = GameObject.Instantiate(res);
 
 		character.transform.parent = parent;
 		character.transform.localPosition = Vector3.zero;

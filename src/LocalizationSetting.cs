@@ -61,7 +61,7 @@ public class LocalizationSetting : MonoBehaviour {
             TextAsset source = BundleLoader.Load<TextAsset>("Localize/" + language);
 			if(source != null)
 			{    
-				TextAsset text = (TextAsset)Instantiate(source); //instantiate 하면 (Clone)이 붙기 때문에 이름에서 떼어준다.
+				TextAsset text = Instantiate(source); //instantiate 하면 (Clone)이 붙기 때문에 이름에서 떼어준다.
 				text.name = text.name.Replace("(Clone)",string.Empty);
 				
 				Localization.language = language;

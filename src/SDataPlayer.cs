@@ -6,7 +6,7 @@ using UnityEngine;
 public class SDataPlayer : SDataRoot
 {
 	/// <summary>
-	/// Tag for this record type; the code shown never reads it.
+	/// Tag for this record type; nothing reads it yet.
 	/// </summary>
 	public const string Signature = "Player";
 	

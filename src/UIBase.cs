@@ -113,8 +113,8 @@ public class UIBase : MonoBehaviour
     void ApplyAspect()
     {
         Vector2 screenSize = Global.ScreenSize;
-        float scaleX = (float)screenSize.x / _baseWidth;
-        float scaleY = (float)screenSize.y / _baseHeight;
+        float scaleX = screenSize.x / _baseWidth;
+        float scaleY = screenSize.y / _baseHeight;
 
         var trans = this.transform;
         var scale = trans.localScale;
@@ -201,7 +201,7 @@ public class UIBase : MonoBehaviour
 
     public static GameObject CreateObj(GameObject prefab, Transform root = null)
     {
-        GameObject obj = Instantiate(prefab) as GameObject;
+        GameObject obj = Instantiate(prefab);
 
         obj.transform.parent = root;
         obj.transform.localPosition = Vector3.zero;

@@ -159,7 +159,7 @@ public class UIMainMenu : UIBase
 	{
 		// Four cells share the background width, minus 2 pixels of gap each; e.g. a 400-wide
 		// background gives cells of 98 and button backgrounds of 96.
-		int				width = (int)(_background.width / 4) - 2;
+		int				width = _background.width / 4 - 2;
 		
 		_buttonRoot.cellWidth	= width;
 		for (int i = 0; i < _menuButtonsBg.Count; i++)
@@ -169,7 +169,7 @@ public class UIMainMenu : UIBase
 
 		_buttonRoot.enabled = true;
 
-		width				= (int)(_upgradeBg.width / 4) - 2;
+		width				= _upgradeBg.width / 4 - 2;
 		_upgradeBtnRoot.cellWidth = width;
 		// Upgrade buttons are square, so the side is capped by the panel height minus 10 to keep
 		// them inside it.

@@ -183,7 +183,7 @@ public class UIPopupManager : MonoBehaviour
 		UIBase obj = BundleLoader.Load<UIBase>(path, "prefab");
 		if (obj != null)
 		{
-			UIBase newPopup = Instantiate(obj) as UIBase;
+			UIBase newPopup = Instantiate(obj);
 			Vector3 temp = newPopup.transform.localPosition;
 			newPopup.transform.parent = Parent;
 			newPopup.transform.localPosition = temp;
@@ -225,7 +225,7 @@ public class UIPopupManager : MonoBehaviour
 			return null;
 		}
 
-		UIBase newPopup = GameObject.Instantiate(obj) as UIBase;
+		UIBase newPopup = GameObject.Instantiate(obj);
 		
 		// Non-popup prefabs return null here, but the instance already made is not destroyed.
 		if (newPopup == null || newPopup.IsPopup == false)
@@ -287,14 +287,14 @@ public class UIPopupManager : MonoBehaviour
 
 	public bool IsExistLoadList(string key)
 	{
-		int removeIndex = LoadList.FindIndex(data => data.ID == key);
-		return removeIndex >= 0;
+		int index = LoadList.FindIndex(data => data.ID == key);
+		return index >= 0;
 	}
 
 	public bool IsLoaded(string key)
 	{
-		int removeIndex = PopupList.FindIndex(data => data.ID == key);
-		return removeIndex >= 0;
+		int index = PopupList.FindIndex(data => data.ID == key);
+		return index >= 0;
 	}
 	
 	public bool IsVisible(string key)

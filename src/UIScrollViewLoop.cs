@@ -200,7 +200,7 @@ public class UIScrollViewLoop : UIWrapContent
 		{
 			for (int i = 0; i < needCount; ++i)
 			{
-				GameObject go	= Instantiate(prefab) as GameObject;
+				GameObject go	= Instantiate(prefab);
 				go.transform.parent			= transform;
 				go.transform.localPosition	= Vector3.zero;
 				go.transform.localScale		= Vector3.one;
@@ -243,7 +243,6 @@ public class UIScrollViewLoop : UIWrapContent
 	{
 		for (int i = 0; i < mChildren.Count; ++i)
 		{
-			Transform	t	= mChildren[i];
 			Component	tc	= mChildrenComp[i];
 			UpdateItemComp(tc, i);
 		}

@@ -54,7 +54,7 @@ public class UIStatusText : UIBase
 
     TextInfo CreateStatusText()
     {
-        var item = Instantiate(_uiPrefab) as UIStatusTextItem;
+        var item = Instantiate(_uiPrefab);
         item.transform.parent = this.transform;
         item.transform.localPosition = Vector3.zero;
         item.transform.localScale = Vector3.one;
